@@ -112,7 +112,7 @@ namespace Jalsalio.UI.PrivacyGuard2 {
 				app.Run();
 			},
 			() => {
-				WindowUtils.ShowProcessMainWindow(BCWipeSharedSoftware.ProcessNamePrivacyGuard);
+				WindowSubsystem.ShowProcessMainWindow(BCWipeSharedSoftware.ProcessNamePrivacyGuard);
 				DebugLogger.Instance.Log("Application is already running, exiting...");
 				UIApp.TerminateProcess(0);
 			});

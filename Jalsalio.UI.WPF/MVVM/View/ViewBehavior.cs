@@ -1,0 +1,8 @@
+namespace Jalsalio.UI.MVVM.View
+{
+    public enum ViewBehavior
+    {
+        NotStarted,
+        MessageBox
+    }
+}

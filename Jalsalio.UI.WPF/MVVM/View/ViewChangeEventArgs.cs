@@ -1,0 +1,8 @@
+using System;
+
+namespace Jalsalio.UI.MVVM.View
+{
+    public class ViewChangeEventArgs : EventArgs
+    {
+    }
+}

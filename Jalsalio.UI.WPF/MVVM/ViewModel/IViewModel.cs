@@ -1,0 +1,6 @@
+namespace Jalsalio.UI.MVVM.ViewModel
+{
+    public interface IViewModel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Jalsalio.UI.Utils
+{
+    public enum ApplicationType
+    {
+        None,
+        BCWipe,
+        PrivacyGuard,
+        PrivacyGuard2
+    }
+}
