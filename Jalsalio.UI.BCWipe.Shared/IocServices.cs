@@ -2,6 +2,7 @@ using System;
 using GalaSoft.MvvmLight.Ioc;
 using Jalsalio.UI.BCWipe.Shared.BCWipe.Model;
 using Jalsalio.UI.BCWipe.Shared.BCWipe.ViewModel;
+using Jalsalio.UI.BCWipe.Shared.PrivacyGuard.ViewModel;
 using Jalsalio.UI.MVVM.ViewModel;
 
 namespace Jalsalio.UI.BCWipe.Shared
@@ -16,6 +17,18 @@ namespace Jalsalio.UI.BCWipe.Shared
             Replace<Jalsalio.UI.Resources.Localization.DisplayString>(() => displayString);
         }
 
+        /// <summary>The saved privacy states: BCWipe's programs restore them too.</summary>
+        public static void AddBCWipeRecent()
+        {
+            AddPrivacyGuardRecent();
+        }
+
+        public static void AddPrivacyGuardRecent()
+        {
+            if (!SimpleIoc.Default.IsRegistered<Recent>())
+                SimpleIoc.Default.Register<Recent>();
+        }
+
         /// <summary>The views of BCWipe follow its tasks through the Task Manager service.</summary>
         public static void AddBCWipeViewModels()
         {
@@ -25,6 +38,12 @@ namespace Jalsalio.UI.BCWipe.Shared
         public static void AddBCWipeMainViewModel(BaseMainViewModel mainViewModel)
         {
             Replace(() => mainViewModel);
+        }
+
+        public static void AddPrivacyGuardMainViewModel(PrivacyGuardMainViewModel mainViewModel)
+        {
+            Replace(() => mainViewModel);
+            Replace<BaseMainViewModel>(() => mainViewModel);
         }
 
         private static void Replace<T>(Func<T> factory) where T : class

@@ -67,6 +67,12 @@ namespace Jalsalio.UI.BCWipe.Shared.BCWipe.Model
             SendEvent("PrivacyGuardModeOff", code);
         }
 
+        /// <summary>Privacy Guard's state-saving notification is no longer needed.</summary>
+        public void SendEventPGNotificationOff()
+        {
+            SendEvent("PGNotificationOff", 0);
+        }
+
         public void SetLicense(LicenseInfo licenseInfo)
         {
             Request(new JObject { ["Command"] = "SetLicense", ["License"] = JObject.FromObject(licenseInfo) });
