@@ -23,7 +23,6 @@ namespace Jalsalio.UI.PrivacyGuard2 {
 	using Jalsalio.UI.UserControls.Dialogs;
 	using Jalsalio.UI.Utils;
 	using Jalsalio.UI.WPF.Application;
-	using Jalsalio.UI.WPF.StringLocalization;
 	using Jalsalio.UI.Windows;
 	using Jalsalio.UI.Windows.Diagnostics;
 	using Jalsalio.UI.Windows.DllExports;
@@ -336,7 +335,8 @@ namespace Jalsalio.UI.PrivacyGuard2 {
 
 		public enum StartupBehaviour {
 			DoNothing,
-			RestoreOriginal
+			RestoreOriginal,
+			LoadJalsalioRecommended
 		};
 
 		public StartupBehaviour BehaviourAtStartup { get; set; }

@@ -3,7 +3,6 @@ using System.IO;
 using System.Reflection;
 using System.Security.Principal;
 using Jalsalio.UI.BCWipe.Shared.Utils;
-using Jalsalio.UI.PrivacyGuard2.Models;
 using Jalsalio.UI.Resources.Localization;
 using Jalsalio.UI.Utils;
 using Jalsalio.UI.Windows;

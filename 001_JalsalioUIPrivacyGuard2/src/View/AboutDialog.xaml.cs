@@ -21,8 +21,6 @@ namespace Jalsalio.UI.PrivacyGuard2.View {
 	using Jalsalio.UI.MVVM.ViewModel;
 	using Jalsalio.UI.Resources.Localization;
 	using Jalsalio.UI.Utils;
-	using Jalsalio.UI.WPF.Presentation;
-	using Jalsalio.UI.WPF.StringLocalization;
 	using Jalsalio.UI.Windows.Diagnostics;
 
 	/// <summary>

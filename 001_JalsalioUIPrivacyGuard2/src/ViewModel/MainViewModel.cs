@@ -295,6 +295,7 @@ namespace Jalsalio.UI.PrivacyGuard2.ViewModel
                         {
                             throw new SystemException("Cannot connect to BCWipe Task Manager service");
                         };
+                        ApplyBCWipeCurrentLicense();
                     }
                     catch (IOException err)
                     {
@@ -303,7 +304,7 @@ namespace Jalsalio.UI.PrivacyGuard2.ViewModel
                         message.Text = "BCWipe engine is not in a correct working state. Please reboot your computer to have wiping possibility.";
                         message.Kind = ViewMessage.MessageKind.WARNING;
                         var test = System.Windows.Application.Current.MainWindow as IMainView;
-                        test.ShowSimpleMessage(message);
+                        test?.ShowSimpleMessage(message);
                     }
 
                     #endregion

@@ -10,7 +10,6 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
     using System.Windows.Media;
     using Jalsalio.UI.PrivacyGuard2.Properties;
     using GalaSoft.MvvmLight.Ioc;
-    using Jalsalio.UI.BCWipe.Shared.PrivacyGuard.Model.DAL.Pages;
 
     /// <summary>
     /// Interaction logic for ControlCategoryView.xaml

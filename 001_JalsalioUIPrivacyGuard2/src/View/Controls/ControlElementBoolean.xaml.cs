@@ -2,9 +2,6 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
 {
     using GalaSoft.MvvmLight.Ioc;
     using Jalsalio.UI.BCWipe.Shared;
-    using Jalsalio.UI.BCWipe.Shared.TaskManager.Model;
-    using Jalsalio.UI.BCWipe.Shared.TaskManager.Model.Tasks;
-    using Jalsalio.UI.BCWipe.Shared.TaskManager.Model.Utils;
     using Jalsalio.UI.BCWipe.Shared.Utils;
     using Jalsalio.UI.BCWipe.Shared.PrivacyGuard.Model.DAL;
     using Jalsalio.UI.BCWipe.Shared.PrivacyGuard.ViewModel;

@@ -11,7 +11,6 @@ using Jalsalio.UI.BCWipe.Shared.BCWipe.ViewModel;
 using Jalsalio.UI.PrivacyGuard2.ViewModel;
 using Jalsalio.UI.Windows.Diagnostics;
 using Jalsalio.UI.UserControls.ViewModel.ListEntry;
-using Jalsalio.UI.Windows.ControlUI.TipBox;
 using System.Windows.Threading;
 using Jalsalio.UI.Resources.Localization;
 using Jalsalio.UI.BCWipe.Shared;
