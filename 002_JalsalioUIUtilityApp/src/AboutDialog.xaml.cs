@@ -8,8 +8,6 @@
 using Jalsalio.UI.BCWipe.Shared.BCWipe.ViewModel;
 using Jalsalio.UI.BCWipe.Shared.Utils;
 using Jalsalio.UI.MVVM.ViewModel;
-using Jalsalio.UI.Resources.Strings.Localization;
-using Jalsalio.UI.UtilityApp.Utils;
 using Jalsalio.UI.Windows;
 using Jalsalio.UI.Windows.Diagnostics;
 using System;
@@ -39,7 +37,7 @@ namespace Jalsalio.UI.UtilityApp
     {
       // The cast throws InvalidCastException if the registered display-string service is of
       // another type.
-      DisplayString = (DisplayStringBCWipe8)IocProvider.Instance.GetService<BCWipe.Shared.DisplayString>();
+      DisplayString = (DisplayStringBCWipe8)GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<BCWipe.Shared.DisplayString>();
       FileVersionInfo fileVersionInfoDll = null;
       try
       {

@@ -11,13 +11,11 @@ using Jalsalio.UI.BCWipe.Shared.BCWipe.Utils;
 using Jalsalio.UI.BCWipe.Shared.BCWipe.ViewModel;
 using Jalsalio.UI.BCWipe.Shared.BCWipe.ViewModel.Enums;
 using Jalsalio.UI.BCWipe.Shared.Utils;
-using Jalsalio.UI.Resources.Strings.Localization;
 using Jalsalio.UI.Utils;
 using System.Diagnostics;
 using System.Threading;
 using System.Windows;
 using Jalsalio.UI.Windows.Diagnostics;
-using Jalsalio.UI.Utils.Serializers;
 using Jalsalio.UI.Windows;
 using Jalsalio.UI.BCWipe.Shared.BCWipe.Model.DAL.Notifications;
 
