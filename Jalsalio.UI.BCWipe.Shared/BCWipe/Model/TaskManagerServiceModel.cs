@@ -22,7 +22,7 @@ namespace Jalsalio.UI.BCWipe.Shared.BCWipe.Model
             PIPE
         }
 
-        public const string PipeName = "Jalsalio.BCWipe.TaskManager";
+        private const string PipeName = "Jalsalio.BCWipe.TaskManager";
         private const int ConnectTimeoutMs = 3000;
         private const int ReplyTimeoutMs = 10000;
 
