@@ -112,7 +112,7 @@ namespace Jalsalio.UI.BCWipe.Shared.PrivacyGuard.ViewModel
             if (updateSavedRecent)
                 SaveRecentPrivacyState();
             return !checkRecommendedOnly
-                || Model.ReadPrivacyState().Categories.SelectMany(c => c.Groups).SelectMany(g => g.Elements).All(e => e.Value == e.Recommended);
+                || Model.ReadPrivacyState().Elements.All(e => e.Value == e.Recommended);
         }
 
         /// <summary>Hands the engine the value of the one element that the ids (category, group, element) name.</summary>
@@ -255,7 +255,7 @@ namespace Jalsalio.UI.BCWipe.Shared.PrivacyGuard.ViewModel
         /// <summary>Takes the engine's values into the tree when it holds the same elements; false when it does not.</summary>
         private bool Update(PrivacyStateDalObject state)
         {
-            Dictionary<string, ElementDalObject> elements = state.Categories.SelectMany(c => c.Groups).SelectMany(g => g.Elements).ToDictionary(e => e.Id);
+            Dictionary<string, ElementDalObject> elements = state.Elements.ToDictionary(e => e.Id);
             List<GroupElementViewModel> current = PrivacyStateViewModel.Elements.ToList();
             if (current.Count != elements.Count || current.Any(e => !elements.ContainsKey(e.Id)))
                 return false;

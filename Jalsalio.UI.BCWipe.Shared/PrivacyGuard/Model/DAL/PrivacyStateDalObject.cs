@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Jalsalio.UI.BCWipe.Shared.BCWipe.Model.DAL;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
@@ -9,6 +10,9 @@ namespace Jalsalio.UI.BCWipe.Shared.PrivacyGuard.Model.DAL
     public class PrivacyStateDalObject : BCWipeFamilyJsonDalObject
     {
         public List<CategoryDalObject> Categories { get; set; } = new List<CategoryDalObject>();
+
+        [JsonIgnore]
+        public IEnumerable<ElementDalObject> Elements => Categories.SelectMany(category => category.Groups).SelectMany(group => group.Elements);
     }
 
     public class CategoryDalObject : BCWipeFamilyJsonDalObject
