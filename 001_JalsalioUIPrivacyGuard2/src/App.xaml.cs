@@ -349,6 +349,7 @@ namespace Jalsalio.UI.PrivacyGuard2 {
 			});
 
 			// Just touch the MainViewModel to load it.
+			var locator = (PrivacyGuardViewModelLocator)Resources["Locator"];
 			try {
 				ViewModel = SimpleIoc.Default.GetInstance<MainViewModel>();
 			} catch (ArgumentException ex) {

@@ -99,6 +99,8 @@ namespace Jalsalio.UI.BCWipe.Shared.PrivacyGuard.ViewModel
         /// <summary>Sets the value as the program, not the user: the views save nothing meanwhile.</summary>
         internal void Assign(string value)
         {
+            if (_element.Value == value)
+                return;
             SuppressSaveLoad = true;
             try
             {
@@ -114,12 +116,16 @@ namespace Jalsalio.UI.BCWipe.Shared.PrivacyGuard.ViewModel
         /// <summary>Takes the engine's newer copy of the element.</summary>
         internal void Update(ElementDalObject element)
         {
+            string value = element.Value;
+            element.Value = _element.Value;
             _element = element;
-            Assign(element.Value);
+            Assign(value);
         }
 
         private void ChangeValue(string value)
         {
+            if (_element.Value == value)
+                return;
             _element.Value = value;
             RaiseValueChanged();
             MainViewModel.RaisePrivacyStateChanged();

@@ -38,6 +38,28 @@ namespace Jalsalio.UI.Tests.PrivacyGuard
         }
 
         [Fact]
+        public void AValueThatStays_RaisesNothing_AndARealChangeDoes()
+        {
+            using (var engine = new EngineFixture())
+            {
+                PrivacyGuardMainViewModel viewModel = engine.Start();
+                GroupElementViewModel feedback = viewModel.PrivacyStateViewModel.Elements.Single(e => e.Id == "FeedbackFrequency");
+                string chosen = feedback.Value;
+                var raised = new List<string>();
+                feedback.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+
+                feedback.CheckRadioButton(chosen);
+                viewModel.RequestPrivacyState();
+                Assert.Empty(raised);
+
+                feedback.CheckRadioButton(feedback.RadioButtons.First(r => !r.IsChecked).Id);
+                viewModel.RequestPrivacyState();
+                Assert.Equal(new[] { "State", "CheckedRadioButton", "State", "CheckedRadioButton" }, raised);
+                Assert.Equal(chosen, feedback.Value);
+            }
+        }
+
+        [Fact]
         public void PresetsAreSetSilently_ThenTold_AndTheViewsSaveNothingMeanwhile()
         {
             using (var engine = new EngineFixture())

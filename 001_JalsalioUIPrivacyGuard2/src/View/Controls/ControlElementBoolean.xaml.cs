@@ -241,7 +241,7 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
             {
                 ViewModel.ProcessAction();
                 var _viewMessage = new ViewMessage();
-                _viewMessage.Text = "Here goes the process action functionality";
+                _viewMessage.Text = ViewModel.GetActionSuccessfullyCompletedMessage();
                 _viewMessage.Kind = ViewMessage.MessageKind.Info;
                 (Application.Current.MainWindow as IMainView).ShowSimpleMessage(_viewMessage);
             }
