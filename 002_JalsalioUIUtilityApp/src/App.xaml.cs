@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using GalaSoft.MvvmLight.Ioc;
 using Jalsalio.UI.BCWipe.Shared.BCWipe.Model;
 using Jalsalio.UI.BCWipe.Shared.BCWipe.Model.DAL.Notifications;
 using Jalsalio.UI.BCWipe.Shared.BCWipe.ViewModel;
@@ -66,12 +65,12 @@ namespace Jalsalio.UI.UtilityApp
       }
       else if (command == NotificationTypeId.PGStateSaving)
       {
-        var window = new WindowProgressUtilityApp(DisplayString8.PrivacyGuard, null, TimeSpan.FromSeconds(30));
+        var window = new WindowProgressUtilityApp(DisplayString8.PrivacyGuard, null, TimeSpan.FromSeconds(30)) { WindowState = WindowState.Minimized };
         RunThenExit(window.Show, RestoreRecentPrivacyState, () => window.LockClosing = false, window.Close);
       }
       else if (command == NotificationTypeId.BCWipeWiping)
       {
-        var window = new WindowProgressBCWipe(DisplayString8.BCWipe, TimeSpan.FromSeconds(2));
+        var window = new WindowProgressBCWipe(DisplayString8.BCWipe, TimeSpan.FromSeconds(2)) { WindowState = WindowState.Minimized };
         RunThenExit(window.Show, () => WaitForTaskSet(notificationId, taskSetId), () => window.CloseProhibited = false, window.Close);
       }
       else
@@ -108,7 +107,7 @@ namespace Jalsalio.UI.UtilityApp
     {
       if (taskSetId >= 0)
       {
-        using (var serviceModel = SimpleIoc.Default.GetInstance<TaskManagerServiceModel>())
+        using (var serviceModel = new TaskManagerServiceModel(TaskManagerServiceModel.DataReceiveMechanism.PIPE, false, false))
         {
           while (!serviceModel.IsTaskSetDone(taskSetId))
             Thread.Sleep(TaskSetPollMs);

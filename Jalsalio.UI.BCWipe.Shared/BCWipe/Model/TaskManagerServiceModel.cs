@@ -158,7 +158,7 @@ namespace Jalsalio.UI.BCWipe.Shared.BCWipe.Model
                 }
                 error = new EndOfStreamException("The BCWipe Task Manager service closed the pipe");
             }
-            catch (Exception exception) when (exception is IOException || exception is ObjectDisposedException || exception is JsonException)
+            catch (Exception exception) when (exception is IOException || exception is ObjectDisposedException || exception is OperationCanceledException || exception is JsonException)
             {
                 error = exception;
             }

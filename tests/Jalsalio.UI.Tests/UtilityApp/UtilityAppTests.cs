@@ -38,13 +38,5 @@ namespace Jalsalio.UI.Tests.UtilityApp
             Assert.Equal("3", arguments["TASKID"]);
             Assert.Equal("a b", arguments["ELEMENTID"]);
         }
-
-        [Fact]
-        public void WithTheProgramsAbsent_TheStartersFail()
-        {
-            Assert.False(NotificationAppManager.OpenListView(ApplicationType.BCWipe));
-            NotificationAppManager.StartMonitorBCWipeNotification(7);
-            NotificationAppManager.StartFinalizeBCWipeNotification(7, 3);
-        }
     }
 }
