@@ -100,7 +100,7 @@ namespace Jalsalio.UI.PrivacyGuard2.Utils
             {
                 throw new FileNotFoundException(BCWipeSharedSoftware.FileNameBCWipeGuiExe + " not found.", filePathBCWipeGuiExe);
             }
-            FileSystem.ExecuteFile(filePathBCWipeGuiExe, "", false, false);
+            FileSystem.ExecuteFile(filePathBCWipeGuiExe, "TASKSET:" + taskSetId, false, false);
         }
 
     }

@@ -229,9 +229,9 @@ namespace Jalsalio.UI.PrivacyGuard2.View
                             {
                                 Application.Current.Dispatcher.BeginInvoke(
                                     System.Windows.Threading.DispatcherPriority.ApplicationIdle,
-                                    new Action(() =>
+                                    new Action(async () =>
                                     {
-                                        System.Threading.Thread.Sleep(args.Message.DelayMs.Value);
+                                        await System.Threading.Tasks.Task.Delay(args.Message.DelayMs.Value);
                                         ShowSimpleMessage(args.Message);
                                     }));
                             }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Jalsalio.UI.BCWipe.Shared.Utils;
 using Jalsalio.UI.Resources.Localization;
 using Xunit;
 using Application = Jalsalio.UI.PrivacyGuard2.Utils.Application;
@@ -32,10 +33,29 @@ namespace Jalsalio.UI.Tests.PrivacyGuard
         }
 
         [Fact]
-        public void WithoutBCWipe_ThereIsNoGuiToStart()
+        public void WithoutBCWipe_ThereIsNoGuiToStart_WithItTheGuiOpensTheTaskSet()
         {
             Assert.Null(Application.GetFilePathBCWipeGuiExe());
             Assert.Throws<FileNotFoundException>(() => Application.StartBCWipeGui(1));
+
+            // Mono's program files folder is the current one; the GUI here is a script that keeps its arguments.
+            DirectoryInfo folder = BCWipeSharedSoftware.DirectoryInfoJalsalioBCWipe;
+            folder.Create();
+            string gui = Path.Combine(folder.FullName, BCWipeSharedSoftware.FileNameBCWipeGuiExe);
+            string kept = Path.Combine(folder.FullName, "args");
+            File.WriteAllText(gui, "#!/bin/sh\necho \"$@\" > args.tmp && mv args.tmp args\n");
+            System.Diagnostics.Process.Start("chmod", "+x \"" + gui + "\"").WaitForExit();
+            try
+            {
+                Application.StartBCWipeGui(7);
+                for (int i = 0; i < 100 && !File.Exists(kept); i++)
+                    System.Threading.Thread.Sleep(50);
+                Assert.Equal("TASKSET:7", File.ReadAllText(kept).Trim());
+            }
+            finally
+            {
+                folder.Delete(true);
+            }
         }
     }
 }

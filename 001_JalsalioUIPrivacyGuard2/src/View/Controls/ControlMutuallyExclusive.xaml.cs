@@ -52,6 +52,7 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
             if (ViewModel != null)
             {
                 ItemsControlRadioButtons.IsEnabled = ViewModel.State;
+                ViewModel.PropertyChanged -= ViewModel_PropertyChanged;
                 ViewModel.PropertyChanged += ViewModel_PropertyChanged;
             }
         }
