@@ -1,8 +1,8 @@
 /*
  * Base for progress windows that stay minimized and refuse to close until CloseProhibited is
  * cleared. When a timeout is given, Show starts a 50 ms timer that runs the taskbar progress bar
- * in a repeating cycle. Derived XAML connects its Closing and StateChanged events to the protected
- * handlers here.
+ * in a repeating cycle until the window is closed. Derived XAML connects its Closing and
+ * StateChanged events to the protected handlers here.
  */
 using Microsoft.WindowsAPICodePack.Taskbar;
 using System;
@@ -63,6 +63,12 @@ namespace Jalsalio.UI.UtilityApp
         }
         _dispatcherTimer.Start();
       }
+    }
+
+    protected override void OnClosed(EventArgs e)
+    {
+      _dispatcherTimer?.Stop();
+      base.OnClosed(e);
     }
 
     protected void DispatcherTimer_Tick(object sender, EventArgs e)

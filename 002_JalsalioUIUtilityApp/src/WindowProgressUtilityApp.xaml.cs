@@ -1,7 +1,7 @@
 /*
  * Minimized progress window with an optional icon. When a timeout is given, Show starts a 250 ms
- * timer that fills the taskbar bar once and adds a percentage to the title. Closing is cancelled
- * until LockClosing is set to false.
+ * timer that fills the taskbar bar once, up to 100% in the title, and stops at the timeout or on
+ * close. Closing is cancelled until LockClosing is set to false.
  */
 using Microsoft.WindowsAPICodePack.Taskbar;
 using System;
@@ -67,19 +67,29 @@ namespace Jalsalio.UI.UtilityApp
       }
     }
 
+    protected override void OnClosed(EventArgs e)
+    {
+      _dispatcherTimer?.Stop();
+      base.OnClosed(e);
+    }
+
     private void DispatcherTimer_Tick(object sender, EventArgs e)
     {
       if (_timeout != null)
       {
         if (_timeout.Value.TotalMilliseconds > 0)
         {
+          // The bar fills once: at the timeout it stays full and the timer stops.
+          var elapsed = Math.Min((DateTime.Now - _showDateTime).TotalMilliseconds, _timeout.Value.TotalMilliseconds);
+          if (elapsed >= _timeout.Value.TotalMilliseconds)
+            _dispatcherTimer.Stop();
           if (TaskbarManager.IsPlatformSupported)
           {
-            TaskbarManager.Instance.SetProgressValue((int)(DateTime.Now - _showDateTime).TotalMilliseconds, (int)_timeout.Value.TotalMilliseconds);
+            TaskbarManager.Instance.SetProgressValue((int)elapsed, (int)_timeout.Value.TotalMilliseconds);
           }
           // Example: a 10 s timeout with 2.5 s elapsed gives 2500 * 100 / 10000 = 25, shown as
           // 25%.
-          var progress = (int)((DateTime.Now - _showDateTime).TotalMilliseconds * 100 / _timeout.Value.TotalMilliseconds);
+          var progress = (int)(elapsed * 100 / _timeout.Value.TotalMilliseconds);
           TitleProgress = string.Format("{0}%", progress);
         }
       }
