@@ -4,7 +4,7 @@ namespace Jalsalio.UI.BCWipe.Shared
     public class DisplayString : Jalsalio.UI.Resources.Localization.DisplayString
     {
         public string PrivacyGuard => GetLocalizedSingleString("Privacy Guard");
-        public string PrivacyGuard1 => GetLocalizedSingleString("BCWipe Privacy Guard");
+        public string BCWipePrivacyGuard => GetLocalizedSingleString("BCWipe Privacy Guard");
         public string BCWipe => GetLocalizedSingleString("BCWipe");
         public string Ok => GetLocalizedSingleString("OK");
         public string ErrorHelpFileNotFound => GetLocalizedSingleString("The help file was not found");

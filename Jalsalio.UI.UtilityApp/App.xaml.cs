@@ -26,7 +26,7 @@ namespace Jalsalio.UI.UtilityApp
   {
     private const int TaskSetPollMs = 1000;
 
-    public DisplayStringBCWipe8 DisplayString8 { get; } = new DisplayStringPrivacyGuard2();
+    public DisplayStringBCWipe8 DisplayString { get; } = new DisplayStringPrivacyGuard2();
 
     public BaseMainViewModel BCWipeMainViewModel { get; private set; }
 
@@ -65,12 +65,12 @@ namespace Jalsalio.UI.UtilityApp
       }
       else if (command == NotificationTypeId.PGStateSaving)
       {
-        var window = new WindowProgressUtilityApp(DisplayString8.PrivacyGuard, null, TimeSpan.FromSeconds(30)) { WindowState = WindowState.Minimized };
+        var window = new WindowProgressUtilityApp(DisplayString.PrivacyGuard, null, TimeSpan.FromSeconds(30)) { WindowState = WindowState.Minimized };
         RunThenExit(window.Show, RestoreRecentPrivacyState, () => window.LockClosing = false, window.Close);
       }
       else if (command == NotificationTypeId.BCWipeWiping)
       {
-        var window = new WindowProgressBCWipe(DisplayString8.BCWipe, TimeSpan.FromSeconds(2)) { WindowState = WindowState.Minimized };
+        var window = new WindowProgressBCWipe(DisplayString.BCWipe, TimeSpan.FromSeconds(2)) { WindowState = WindowState.Minimized };
         RunThenExit(window.Show, () => WaitForTaskSet(notificationId, taskSetId), () => window.CloseProhibited = false, window.Close);
       }
       else

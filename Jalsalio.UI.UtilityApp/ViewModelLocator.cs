@@ -26,7 +26,7 @@ namespace Jalsalio.UI.UtilityApp
     {
       // The display string instance comes from the App, so every consumer of the service shares
       // it.
-      Ioc.AddBCWipeDisplayString(((App)Application.Current).DisplayString8);
+      Ioc.AddBCWipeDisplayString(((App)Application.Current).DisplayString);
     }
 
     public override void AddIocServicesViewModels(object applicationTypeObj)

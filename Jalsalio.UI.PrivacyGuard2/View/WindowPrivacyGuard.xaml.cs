@@ -74,7 +74,7 @@ namespace Jalsalio.UI.PrivacyGuard2.View
                 ViewModel.PrivacyStateViewModel.PropertyChanged += PrivacyStateViewModel_PropertyChanged;
             }
             _statsRefreshTimer = new System.Timers.Timer(TimeoutRefreshStateMs);
-            _statsRefreshTimer.Elapsed += _privacyGuardStatsRefreshTimer_Elapsed;
+            _statsRefreshTimer.Elapsed += _statsRefreshTimer_Elapsed;
             _statsRefreshTimer.Enabled = true;
 
             Application.Current?.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
@@ -249,7 +249,7 @@ namespace Jalsalio.UI.PrivacyGuard2.View
 
         public void ViewModel_ViewChanging(ViewChangeEventArgs args) { }
 
-        void _privacyGuardStatsRefreshTimer_Elapsed(object sender, ElapsedEventArgs e)
+        void _statsRefreshTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             if (ViewModel == null)
                 return;
@@ -468,10 +468,10 @@ namespace Jalsalio.UI.PrivacyGuard2.View
                 catch (System.IO.FileNotFoundException)
                 {
                     DebugLogger.Instance.Log(ViewModel.DisplayString.ErrorHelpFileNotFound + ": " + HelpUtils.HelpFile.Contents);
-                    ViewMessage mesage = new ViewMessage();
-                    mesage.Text = ViewModel.DisplayString.ErrorHelpFileNotFound;
-                    mesage.Kind = ViewMessage.MessageKind.Error;
-                    ShowSimpleMessage(mesage);
+                    ViewMessage message = new ViewMessage();
+                    message.Text = ViewModel.DisplayString.ErrorHelpFileNotFound;
+                    message.Kind = ViewMessage.MessageKind.Error;
+                    ShowSimpleMessage(message);
                 }
             }
             else if (e.Key == Key.Home)

@@ -260,7 +260,7 @@ namespace Jalsalio.UI.PrivacyGuard2.ViewModel
                     if (errSoftware.InnerException.InnerException.GetType() == typeof(DllNotFoundException))
                     {
                         System.Windows.MessageBox.Show(
-                                                    string.Format(DisplayString.FileIsMissing + ". " + string.Format(DisplayString.ReinstallSoftware, DisplayString.PrivacyGuard1), BCWipeSharedSoftware.FileNamePrivacyGuardDll),
+                                                    string.Format(DisplayString.FileIsMissing + ". " + string.Format(DisplayString.ReinstallSoftware, DisplayString.BCWipePrivacyGuard), BCWipeSharedSoftware.FileNamePrivacyGuardDll),
                                                     DisplayString.PrivacyGuard,
                                                     System.Windows.MessageBoxButton.OK,
                                                     System.Windows.MessageBoxImage.Error);
@@ -268,7 +268,7 @@ namespace Jalsalio.UI.PrivacyGuard2.ViewModel
                     else
                     {
                         System.Windows.MessageBox.Show(
-                                                    DisplayString.ErrorSoftwareInstallationIsCorrupt + " " + string.Format(DisplayString.ReinstallSoftware, DisplayString.PrivacyGuard1),
+                                                    DisplayString.ErrorSoftwareInstallationIsCorrupt + " " + string.Format(DisplayString.ReinstallSoftware, DisplayString.BCWipePrivacyGuard),
                                                     DisplayString.PrivacyGuard,
                                                     System.Windows.MessageBoxButton.OK,
                                                     System.Windows.MessageBoxImage.Error);
@@ -303,8 +303,7 @@ namespace Jalsalio.UI.PrivacyGuard2.ViewModel
                         ViewMessage message = new ViewMessage();
                         message.Text = "BCWipe engine is not in a correct working state. Please reboot your computer to have wiping possibility.";
                         message.Kind = ViewMessage.MessageKind.WARNING;
-                        var test = System.Windows.Application.Current.MainWindow as IMainView;
-                        test?.ShowSimpleMessage(message);
+                        (System.Windows.Application.Current.MainWindow as IMainView)?.ShowSimpleMessage(message);
                     }
 
                     #endregion
@@ -548,8 +547,7 @@ namespace Jalsalio.UI.PrivacyGuard2.ViewModel
                     ViewMessage message = new ViewMessage();
                     message.Text = "Failed saving privacy state.";
                     message.Kind = ViewMessage.MessageKind.ERROR;
-                    var test = System.Windows.Application.Current.MainWindow as IMainView;
-                    test.ShowSimpleMessage(message);
+                    (System.Windows.Application.Current.MainWindow as IMainView).ShowSimpleMessage(message);
                 });
             }
 

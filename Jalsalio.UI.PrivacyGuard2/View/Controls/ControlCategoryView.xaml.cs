@@ -25,8 +25,8 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
             get
             {
                 if (!ViewModel.IsSingleGroup)
-                    return GridMain1.ActualWidth - 280;
-                return GridMain1.ActualWidth;
+                    return GridMain.ActualWidth - 280;
+                return GridMain.ActualWidth;
             }
         }
 

@@ -96,55 +96,55 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
                             Log.Instance.Log("Cannot perform application action. " + (appEx.InnerException != null ? appEx.InnerException.Message : string.Empty), Log.LogSeverity.Information);
                             ToggleSwitchOn.Focus();
                             (buttonAction.Parent as StackPanel).IsEnabled = false;
-                            ViewMessage viewMessage1 = new ViewMessage();
-                            viewMessage1.Text = "Cannot connect to BCWipe engine. Please reboot your computer.";
-                            viewMessage1.Kind = ViewMessage.MessageKind.Error;
-                            (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage1);
+                            ViewMessage viewMessage = new ViewMessage();
+                            viewMessage.Text = "Cannot connect to BCWipe engine. Please reboot your computer.";
+                            viewMessage.Kind = ViewMessage.MessageKind.Error;
+                            (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage);
                         }
                         else
                         {
                             Log.Instance.Log(appEx, true);
-                            ViewMessage viewMessage1 = new ViewMessage();
-                            viewMessage1.Text = "Operation failed to complete.";
-                            viewMessage1.Kind = ViewMessage.MessageKind.Error;
-                            (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage1);
+                            ViewMessage viewMessage = new ViewMessage();
+                            viewMessage.Text = "Operation failed to complete.";
+                            viewMessage.Kind = ViewMessage.MessageKind.Error;
+                            (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage);
                         }
                         return;
                     }
                     catch (TimeoutException toEx)
                     {
                         Log.Instance.Log($"Status log on event packet sent to Task Manager service processing timeout elapsed: {toEx}", Log.LogSeverity.Information);
-                        ViewMessage viewMessage1 = new ViewMessage();
-                        viewMessage1.Text = "BCWipe engine failed to respond. Please reboot your computer.";
-                        viewMessage1.Kind = ViewMessage.MessageKind.Error;
-                        (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage1);
+                        ViewMessage viewMessage = new ViewMessage();
+                        viewMessage.Text = "BCWipe engine failed to respond. Please reboot your computer.";
+                        viewMessage.Kind = ViewMessage.MessageKind.Error;
+                        (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage);
                         return;
                     }
                     catch (NotSupportedException notSupp)
                     {
                         Log.Instance.Log(notSupp, true);
-                        ViewMessage viewMessage1 = new ViewMessage();
-                        viewMessage1.Text = "BCWipe engine is already running, use main utility interface.";
-                        viewMessage1.Kind = ViewMessage.MessageKind.Warning;
-                        (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage1);
+                        ViewMessage viewMessage = new ViewMessage();
+                        viewMessage.Text = "BCWipe engine is already running, use main utility interface.";
+                        viewMessage.Kind = ViewMessage.MessageKind.Warning;
+                        (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage);
                         return;
                     }
                     catch (PathTooLongException ptlEx)
                     {
                         Log.Instance.Log(ptlEx, false);
-                        ViewMessage viewMessage1 = new ViewMessage();
-                        viewMessage1.Text = "Some files to be processed have invalid paths therefore wiping task was not created.";
-                        viewMessage1.Kind = ViewMessage.MessageKind.Warning;
-                        (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage1);
+                        ViewMessage viewMessage = new ViewMessage();
+                        viewMessage.Text = "Some files to be processed have invalid paths therefore wiping task was not created.";
+                        viewMessage.Kind = ViewMessage.MessageKind.Warning;
+                        (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage);
                         return;
                     }
                     catch (SystemException se)
                     {
                         Log.Instance.Log(se, true);
-                        ViewMessage viewMessage1 = new ViewMessage();
-                        viewMessage1.Text = "Could not establish BCWipe Task Manager connection. Please reboot your computer.";
-                        viewMessage1.Kind = ViewMessage.MessageKind.Warning;
-                        (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage1);
+                        ViewMessage viewMessage = new ViewMessage();
+                        viewMessage.Text = "Could not establish BCWipe Task Manager connection. Please reboot your computer.";
+                        viewMessage.Kind = ViewMessage.MessageKind.Warning;
+                        (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage);
                         return;
                     }
                     finally
@@ -160,20 +160,20 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
                         if (triedToCreateTask == false)
                         {
                             Log.Instance.Log("PrivacyGuard.dll found nothing to process", Log.LogSeverity.Information);
-                            ViewMessage viewMessage1 = new ViewMessage();
-                            viewMessage1.Text = "No files/folders detected.";
-                            viewMessage1.Kind = ViewMessage.MessageKind.Info;
-                            (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage1);
+                            ViewMessage viewMessage = new ViewMessage();
+                            viewMessage.Text = "No files/folders detected.";
+                            viewMessage.Kind = ViewMessage.MessageKind.Info;
+                            (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage);
                         }
                         else if (triedToCreateTask == true)
                         {
                             if (!BCWipeSharedSoftware.IsInstalledBCWipeGui || ViewModel.PerformActionGeneratedTaskSetId == -2)
                             {
                                 Log.Instance.Log("No wiping possible, cleaned by other means", Log.LogSeverity.Information);
-                                ViewMessage viewMessage1 = new ViewMessage();
-                                viewMessage1.Text = ViewModel.GetActionSuccessfullyCompletedMessage();
-                                viewMessage1.Kind = ViewMessage.MessageKind.Info;
-                                (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage1);
+                                ViewMessage viewMessage = new ViewMessage();
+                                viewMessage.Text = ViewModel.GetActionSuccessfullyCompletedMessage();
+                                viewMessage.Kind = ViewMessage.MessageKind.Info;
+                                (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage);
                             }
                             else // Wipe created
                             {
@@ -189,41 +189,41 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
                                 bool bOk = ApplicationInstanceManager.ExecuteBCWipeGui("TASKSET:" + $"{ViewModel.PerformActionGeneratedTaskSetId}");
                                 if (!bOk)
                                 {
-                                    var viewMessage1 = new ViewMessage(string.Format(DisplayString.ErrorStartingExecutable, string.Empty, DisplayString.BCWipe), ViewMessage.MessageKind.Error);
-                                    (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage1);
+                                    var viewMessage = new ViewMessage(string.Format(DisplayString.ErrorStartingExecutable, string.Empty, DisplayString.BCWipe), ViewMessage.MessageKind.Error);
+                                    (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage);
                                 }
                             }
                         }
                         else if (ViewModel.PerformActionGeneratedTaskSetId != -2)
                         {
-                            ViewMessage viewMessage1 = new ViewMessage();
-                            viewMessage1.Text = "The operation completed successfully.";
-                            viewMessage1.Kind = ViewMessage.MessageKind.Info;
-                            (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage1);
+                            ViewMessage viewMessage = new ViewMessage();
+                            viewMessage.Text = "The operation completed successfully.";
+                            viewMessage.Kind = ViewMessage.MessageKind.Info;
+                            (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage);
                         }
                         else
                         {
-                            ViewMessage viewMessage1 = new ViewMessage();
-                            viewMessage1.Text = "Files deleted successfully.";
-                            viewMessage1.Kind = ViewMessage.MessageKind.Info;
-                            (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage1);
+                            ViewMessage viewMessage = new ViewMessage();
+                            viewMessage.Text = "Files deleted successfully.";
+                            viewMessage.Kind = ViewMessage.MessageKind.Info;
+                            (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage);
                         }
                     }
                     catch (InvalidOperationException ioe)
                     {
                         Log.Instance.Log(ioe, false);
-                        ViewMessage viewMessage1 = new ViewMessage();
-                        viewMessage1.Text = "Failed to delete some files due to security or I/O error.";
-                        viewMessage1.Kind = ViewMessage.MessageKind.Warning;
-                        (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage1);
+                        ViewMessage viewMessage = new ViewMessage();
+                        viewMessage.Text = "Failed to delete some files due to security or I/O error.";
+                        viewMessage.Kind = ViewMessage.MessageKind.Warning;
+                        (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage);
                     }
                     catch (UnauthorizedAccessException un)
                     {
                         Log.Instance.Log(un, false);
-                        ViewMessage viewMessage1 = new ViewMessage();
-                        viewMessage1.Text = "Some files will be deleted after reboot only.";
-                        viewMessage1.Kind = ViewMessage.MessageKind.Warning;
-                        (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage1);
+                        ViewMessage viewMessage = new ViewMessage();
+                        viewMessage.Text = "Some files will be deleted after reboot only.";
+                        viewMessage.Kind = ViewMessage.MessageKind.Warning;
+                        (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage);
                     }
                 }
                 catch (ArgumentException) 
@@ -231,19 +231,19 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
                 } 
                 catch (InvalidOperationException invOp)
                 {
-                    ViewMessage viewMessage1 = new ViewMessage();
-                    viewMessage1.Text = invOp.Message;
-                    viewMessage1.Kind = ViewMessage.MessageKind.Warning;
-                    (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage1);
+                    ViewMessage viewMessage = new ViewMessage();
+                    viewMessage.Text = invOp.Message;
+                    viewMessage.Kind = ViewMessage.MessageKind.Warning;
+                    (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage);
                 }
             }
             else if (actionVM.Type == ActionType.ProcessButton)
             {
                 ViewModel.ProcessAction();
-                var _viewMessage = new ViewMessage();
-                _viewMessage.Text = ViewModel.GetActionSuccessfullyCompletedMessage();
-                _viewMessage.Kind = ViewMessage.MessageKind.Info;
-                (Application.Current.MainWindow as IMainView).ShowSimpleMessage(_viewMessage);
+                var viewMessage = new ViewMessage();
+                viewMessage.Text = ViewModel.GetActionSuccessfullyCompletedMessage();
+                viewMessage.Kind = ViewMessage.MessageKind.Info;
+                (Application.Current.MainWindow as IMainView).ShowSimpleMessage(viewMessage);
             }
         }
 

@@ -111,8 +111,7 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
                     ViewMessage message = new ViewMessage();
                     message.Text = "Error restoring original privacy state settings.";
                     message.Kind = ViewMessage.MessageKind.ERROR;
-                    var test = System.Windows.Application.Current.MainWindow as IMainView;
-                    test.ShowSimpleMessage(message);
+                    (System.Windows.Application.Current.MainWindow as IMainView).ShowSimpleMessage(message);
 
                 }
             }
