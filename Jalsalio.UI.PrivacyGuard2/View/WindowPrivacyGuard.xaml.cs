@@ -433,7 +433,7 @@ namespace Jalsalio.UI.PrivacyGuard2.View
                     DebugLogger.Instance.Log(ex);
                     ViewMessage message = new ViewMessage();
                     message.Text = "No saved original privacy state found - saved current as original.";
-                    message.Kind = ViewMessage.MessageKind.Information;
+                    message.Kind = ViewMessage.MessageKind.Info;
                     ShowSimpleMessage(message);
                 }
                 catch (Exception ex)

@@ -302,7 +302,7 @@ namespace Jalsalio.UI.PrivacyGuard2.ViewModel
                         DebugLogger.Instance.Log(err);
                         ViewMessage message = new ViewMessage();
                         message.Text = "BCWipe engine is not in a correct working state. Please reboot your computer to have wiping possibility.";
-                        message.Kind = ViewMessage.MessageKind.WARNING;
+                        message.Kind = ViewMessage.MessageKind.Warning;
                         (System.Windows.Application.Current.MainWindow as IMainView)?.ShowSimpleMessage(message);
                     }
 
@@ -546,7 +546,7 @@ namespace Jalsalio.UI.PrivacyGuard2.ViewModel
                 {
                     ViewMessage message = new ViewMessage();
                     message.Text = "Failed saving privacy state.";
-                    message.Kind = ViewMessage.MessageKind.ERROR;
+                    message.Kind = ViewMessage.MessageKind.Error;
                     (System.Windows.Application.Current.MainWindow as IMainView).ShowSimpleMessage(message);
                 });
             }

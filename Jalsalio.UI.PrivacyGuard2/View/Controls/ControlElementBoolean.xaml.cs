@@ -93,7 +93,7 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
                     {
                         if (appEx.InnerException != null && appEx.InnerException.GetType() == typeof(SystemException))
                         {
-                            Log.Instance.Log("Cannot perform application action. " + (appEx.InnerException != null ? appEx.InnerException.Message : string.Empty), Log.LogSeverity.Information);
+                            Log.Instance.Log("Cannot perform application action. " + (appEx.InnerException != null ? appEx.InnerException.Message : string.Empty), Log.LogLevel.Information);
                             ToggleSwitchOn.Focus();
                             (buttonAction.Parent as StackPanel).IsEnabled = false;
                             ViewMessage viewMessage = new ViewMessage();
@@ -113,7 +113,7 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
                     }
                     catch (TimeoutException toEx)
                     {
-                        Log.Instance.Log($"Status log on event packet sent to Task Manager service processing timeout elapsed: {toEx}", Log.LogSeverity.Information);
+                        Log.Instance.Log($"Status log on event packet sent to Task Manager service processing timeout elapsed: {toEx}", Log.LogLevel.Information);
                         ViewMessage viewMessage = new ViewMessage();
                         viewMessage.Text = "BCWipe engine failed to respond. Please reboot your computer.";
                         viewMessage.Kind = ViewMessage.MessageKind.Error;
@@ -159,7 +159,7 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
                     {
                         if (triedToCreateTask == false)
                         {
-                            Log.Instance.Log("PrivacyGuard.dll found nothing to process", Log.LogSeverity.Information);
+                            Log.Instance.Log("PrivacyGuard.dll found nothing to process", Log.LogLevel.Information);
                             ViewMessage viewMessage = new ViewMessage();
                             viewMessage.Text = "No files/folders detected.";
                             viewMessage.Kind = ViewMessage.MessageKind.Info;
@@ -169,7 +169,7 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
                         {
                             if (!BCWipeSharedSoftware.IsInstalledBCWipeGui || ViewModel.PerformActionGeneratedTaskSetId == -2)
                             {
-                                Log.Instance.Log("No wiping possible, cleaned by other means", Log.LogSeverity.Information);
+                                Log.Instance.Log("No wiping possible, cleaned by other means", Log.LogLevel.Information);
                                 ViewMessage viewMessage = new ViewMessage();
                                 viewMessage.Text = ViewModel.GetActionSuccessfullyCompletedMessage();
                                 viewMessage.Kind = ViewMessage.MessageKind.Info;
@@ -177,12 +177,12 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
                             }
                             else // Wipe created
                             {
-                                Log.Instance.Log("Task created", Log.LogSeverity.Information);
+                                Log.Instance.Log("Task created", Log.LogLevel.Information);
 
                                 // Make sure the executable is where we expected
                                 if (Jalsalio.UI.PrivacyGuard2.Utils.Application.GetFilePathBCWipeGuiExe() == null)
                                 {
-                                    Log.Instance.Log($"{BCWipeSharedSoftware.FileNameBCWipeGuiExe} not found", Log.LogSeverity.Information);
+                                    Log.Instance.Log($"{BCWipeSharedSoftware.FileNameBCWipeGuiExe} not found", Log.LogLevel.Information);
                                     return;
                                 }
 

@@ -110,7 +110,7 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
                     DebugLogger.Instance.Log(errMessage);
                     ViewMessage message = new ViewMessage();
                     message.Text = "Error restoring original privacy state settings.";
-                    message.Kind = ViewMessage.MessageKind.ERROR;
+                    message.Kind = ViewMessage.MessageKind.Error;
                     (System.Windows.Application.Current.MainWindow as IMainView).ShowSimpleMessage(message);
 
                 }

@@ -6,11 +6,8 @@ namespace Jalsalio.UI.MVVM.View
         public enum MessageKind
         {
             Info,
-            Information = Info,
             Warning,
-            WARNING = Warning,
-            Error,
-            ERROR = Error
+            Error
         }
 
         public ViewMessage()

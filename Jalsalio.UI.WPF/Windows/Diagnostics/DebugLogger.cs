@@ -14,8 +14,6 @@ namespace Jalsalio.UI.Windows.Diagnostics
     {
         public enum LogLevel { Debug, Information, Warning, Error }
 
-        public enum LogSeverity { Debug, Information, Warning, Error }
-
         private static readonly Lazy<DebugLogger> _instance = new Lazy<DebugLogger>(() => new DebugLogger());
 
         private readonly object _fileLock = new object();
@@ -42,11 +40,6 @@ namespace Jalsalio.UI.Windows.Diagnostics
         {
             if (_verbose || level > LogLevel.Debug)
                 Write(level.ToString(), message);
-        }
-
-        public void Log(string message, LogSeverity severity)
-        {
-            Log(message, (LogLevel)severity);
         }
 
         public void Log(Exception exception, bool enforce = false)
