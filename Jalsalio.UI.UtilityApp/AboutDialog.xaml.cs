@@ -79,10 +79,9 @@ namespace Jalsalio.UI.UtilityApp
     protected override void OnRender(System.Windows.Media.DrawingContext drawingContext)
     {
       base.OnRender(drawingContext);
-      String utilityApplication = DisplayString.UtilityApplication;
-      // The localized entry assembly title replaces the first value, so the second line reads that
-      // title followed by v and the entry assembly version.
-      utilityApplication = DisplayString.GetLocalizedSingleString(AssemblyDetails.EntryAssemblyTitle);
+      // The second line reads the localized entry assembly title followed by v and the entry
+      // assembly version.
+      String utilityApplication = DisplayString.GetLocalizedSingleString(AssemblyDetails.EntryAssemblyTitle);
       TextBlockAboutText.Text = DisplayString.BCWipe + " " + BCWipeDllVersionString + " for Windows"
         + Environment.NewLine 
         + string.Format("{0} v{1}", utilityApplication, AssemblyDetails.EntryAssemblyVersion);

@@ -65,14 +65,12 @@ namespace Jalsalio.UI.UtilityApp
 
     private void AddIocServicesViewModelsBCWipe()
     {
-      var app = Application.Current as App;
       Ioc.AddBCWipeRecent();
       Ioc.AddBCWipeViewModels();
     }
 
     private void AddIocServicesViewModelsPrivacyGuard()
     {
-      var app = Application.Current as App;
       Ioc.AddPrivacyGuardRecent();
     }
 

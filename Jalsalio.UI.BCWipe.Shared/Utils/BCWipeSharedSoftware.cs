@@ -17,8 +17,6 @@ namespace Jalsalio.UI.BCWipe.Shared.Utils
 
         public static DirectoryInfo DirectoryInfoJalsalioBCWipe => ProgramFilesJalsalio("BCWipe");
 
-        public static DirectoryInfo DirectoryInfoJalsalioBestCrypt => ProgramFilesJalsalio("BestCrypt");
-
         public static bool IsInstalledBCWipeGui => File.Exists(Path.Combine(DirectoryInfoJalsalioBCWipe.FullName, FileNameBCWipeGuiExe));
 
         /// <summary>The Task Manager service lives in the shared folder.</summary>

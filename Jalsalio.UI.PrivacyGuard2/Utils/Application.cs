@@ -80,7 +80,6 @@ namespace Jalsalio.UI.PrivacyGuard2.Utils
         {
             string filePath = null;
             string dirPathJalsalioBCWipe = BCWipeSharedSoftware.DirectoryInfoJalsalioBCWipe.FullName;
-            string dirPathJalsalioBestCrypt = BCWipeSharedSoftware.DirectoryInfoJalsalioBestCrypt.FullName;
             if (Directory.Exists(dirPathJalsalioBCWipe)
                 && FileSystem.FileExists(Path.Combine(dirPathJalsalioBCWipe, BCWipeSharedSoftware.FileNameBCWipeGuiExe)))
             {

@@ -53,13 +53,12 @@ namespace Jalsalio.UI.PrivacyGuard2.View {
 			TextBlockJalsalioHomePage.Text = "http://www.vendor.example";
 			TextBlockSupportEmail.Text = "mailto:support@vendor.example";
 			
-			Task t = new Task(() => {
+			new Task(() => {
 				Thread.Sleep(500);
 				System.Windows.Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() => {
 					((Storyboard)Resources["Storyboard"]).Begin();
 				}));
-			});
-			t.Start();
+			}).Start();
 			ButtonOk.Focus();
 		}
 

@@ -538,7 +538,6 @@ namespace Jalsalio.UI.PrivacyGuard2.View
 
         public void ScrollToCategoryControl(int categoryIndex)
         {
-            _ = ScrollViewerMain.ScrollableHeight;
             ScrollViewerMain.ScrollToVerticalOffset(1 + GridPresets.ActualHeight + categoryIndex * CategoryHeaderHeight);
         }
     }

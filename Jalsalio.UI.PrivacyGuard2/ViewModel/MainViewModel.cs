@@ -103,7 +103,7 @@ namespace Jalsalio.UI.PrivacyGuard2.ViewModel
 
                 if (PrivacyStateViewModel.IsOfFullPrivacy)
                 {
-                    return Description + " with full privacy" ?? "";
+                    return Description + " with full privacy";
                 }
                 else
                 {

@@ -167,7 +167,7 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
                         }
                         else if (triedToCreateTask == true)
                         {
-                            if (!BCWipeSharedSoftware.IsInstalledBCWipeGui || ViewModel.PerformActionGeneratedTaskSetId == -2)
+                            if (!BCWipeSharedSoftware.IsInstalledBCWipeGui || ViewModel.PerformActionGeneratedTaskSetId == GroupElementViewModel.TaskSetIdDeletedLocally)
                             {
                                 Log.Instance.Log("No wiping possible, cleaned by other means", Log.LogLevel.Information);
                                 ViewMessage viewMessage = new ViewMessage();
@@ -194,7 +194,7 @@ namespace Jalsalio.UI.PrivacyGuard2.View.Controls
                                 }
                             }
                         }
-                        else if (ViewModel.PerformActionGeneratedTaskSetId != -2)
+                        else if (ViewModel.PerformActionGeneratedTaskSetId != GroupElementViewModel.TaskSetIdDeletedLocally)
                         {
                             ViewMessage viewMessage = new ViewMessage();
                             viewMessage.Text = "The operation completed successfully.";
